@@ -1,0 +1,13 @@
+namespace App.Remoting
+{
+	internal enum ConnectionRole
+	{
+		/// <summary>
+		/// Both names a connection that acts as client and server at once.
+		/// </summary>
+		None,
+		Client,
+		Server,
+		Both
+	}
+}
