@@ -73,9 +73,7 @@ namespace App.Remoting
 
 		internal void AddChannelEntry(string name, string typeName, ArrayList sinks)
 		{
-			// Channel entries go into WellKnownEntries, not ChannelEntries, which no method here
-			// fills.
-			WellKnownEntries.Add(new ChannelEntry(name, typeName, sinks));
+			ChannelEntries.Add(new ChannelEntry(name, typeName, sinks));
 		}
 
 		/// <summary>
