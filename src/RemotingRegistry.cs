@@ -42,7 +42,7 @@ namespace App.Remoting
 
 		internal static string BuildName()
 		{
-			return SequencePointBuffer.GetLabel() + StringDecoder.DecodeString(5, null, 1028125036, null);
+			return AssemblyResolver.GetLabel() + StringDecoder.DecodeString(5, null, 1028125036, null);
 		}
 
 		internal void AddServiceEntry(string typeName, string assemblyName, string objectUri, string contextName)
@@ -77,13 +77,13 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// Tries only the SequencePointBuffer resolver; sender must be an AppDomain or the cast
+		/// Tries only the AssemblyResolver resolver; sender must be an AppDomain or the cast
 		/// throws InvalidCastException.
 		/// </summary>
 		internal static bool TryResolveAssembly(object sender, ResolveEventArgs args, out Assembly assembly)
 		{
 			AppDomain domain = (AppDomain)sender;
-			if (SequencePointBuffer.TryResolveAssembly(args, out assembly, domain))
+			if (AssemblyResolver.TryResolveAssembly(args, out assembly, domain))
 			{
 				return true;
 			}

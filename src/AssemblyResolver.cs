@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace App.Remoting
 {
-	internal static class SequencePointBuffer
+	internal static class AssemblyResolver
 	{
 		internal static string GetLabel()
 		{
