@@ -77,13 +77,12 @@ namespace App.Remoting
 		}
 
 		/// <summary>
-		/// Tries only the AssemblyResolver resolver; sender must be an AppDomain or the cast
+		/// Tries only AssemblyResolver; sender must be an AppDomain or the cast
 		/// throws InvalidCastException.
 		/// </summary>
 		internal static bool TryResolveAssembly(object sender, ResolveEventArgs args, out Assembly assembly)
 		{
-			AppDomain domain = (AppDomain)sender;
-			if (AssemblyResolver.TryResolveAssembly(args, out assembly, domain))
+			if (AssemblyResolver.TryResolveAssembly(args, out assembly, (AppDomain)sender))
 			{
 				return true;
 			}
