@@ -42,7 +42,7 @@ namespace App.Remoting.Example
 			group.AddSinkEntry("binary", "full", "typeFilterLevel");
 			group.AddChannelEntry("http", "HttpChannel", null);
 			registry.AddWellKnownService("calc", "Calc", null, "calc.rem", WellKnownObjectMode.Singleton);
-			registry.LifetimeSettings = new RemotingRegistry.LifetimeSettings2();
+			registry.LifetimeSettings = new RemotingRegistry.LifetimeEntry();
 			registry.LifetimeSettings.LeaseTime = TimeSpan.FromMinutes(5);
 			registry.LifetimeSettings.LeaseManagerPollTime = TimeSpan.FromSeconds(10);
 			registry.ErrorsMode = new RemotingRegistry.CustomErrorsSetting(CustomErrorsModes.RemoteOnly);
@@ -72,7 +72,7 @@ namespace App.Remoting.Example
 				Console.WriteLine("well-known service: " + wellKnown.Name + " at " + wellKnown.ObjectUri + " as " + wellKnown.Mode);
 			}
 			Console.WriteLine("well-known entries: " + registry.WellKnownEntries.Count);
-			RemotingRegistry.LifetimeSettings2 lifetime = registry.LifetimeSettings;
+			RemotingRegistry.LifetimeEntry lifetime = registry.LifetimeSettings;
 			Console.WriteLine("lease time: " + lifetime.LeaseTime + " (set: " + lifetime.LeaseTimeSet + "), poll time: " + lifetime.LeaseManagerPollTime + " (set: " + lifetime.PollTimeSet + "), renew on call set: " + lifetime.RenewOnCallSet + ", sponsorship set: " + lifetime.SponsorshipSet);
 			Console.WriteLine("custom errors: " + registry.ErrorsMode.Mode);
 

@@ -22,7 +22,7 @@ namespace App.Remoting
 
 		internal string ApplicationName;
 
-		internal LifetimeSettings2 LifetimeSettings;
+		internal LifetimeEntry LifetimeSettings;
 
 		internal CustomErrorsSetting ErrorsMode;
 
@@ -177,7 +177,7 @@ namespace App.Remoting
 			}
 
 			/// <summary>
-			/// A shared holder for three lease times, reused by LifetimeSettings2.
+			/// A shared holder for three lease times, reused by LifetimeEntry.
 			/// </summary>
 			internal sealed class LeaseTimeValues
 			{
@@ -222,7 +222,7 @@ namespace App.Remoting
 		/// Each setter also raises its matching flag, so a value explicitly set to TimeSpan.Zero
 		/// can be told apart from one never set; the flags are never cleared here.
 		/// </summary>
-		internal sealed class LifetimeSettings2
+		internal sealed class LifetimeEntry
 		{
 			internal bool LeaseTimeSet;
 

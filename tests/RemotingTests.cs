@@ -47,7 +47,7 @@ namespace App.Remoting.Tests
 		[Fact]
 		public void LifetimeSettingsRaiseOnlyTheFlagsOfWhatWasSet()
 		{
-			RemotingRegistry.LifetimeSettings2 settings = new RemotingRegistry.LifetimeSettings2();
+			RemotingRegistry.LifetimeEntry settings = new RemotingRegistry.LifetimeEntry();
 			settings.LeaseTime = TimeSpan.Zero;
 			settings.LeaseManagerPollTime = TimeSpan.FromSeconds(5);
 
